@@ -1,0 +1,20 @@
+using System;
+using System.ServiceModel;
+
+namespace KactusDiscovery
+{
+    /// <summary>
+    /// Opens a session channel of contract T to net.tcp://{valueA}/{valueB}, where valueA is the
+    /// server as host:port and valueB the service's name.
+    /// </summary>
+    public class ServiceWrapper<T>
+    {
+        public T Channel { get; private set; }
+
+        public ServiceWrapper(String valueA, String valueB)
+        {
+            Channel = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None)
+                , new EndpointAddress("net.tcp://" + valueA + "/" + valueB)).CreateChannel();
+        }
+    }//ServiceWrapper
+}//KactusDiscovery
