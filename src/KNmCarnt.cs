@@ -174,8 +174,10 @@ namespace KNmCarntBD
 
         public object AS_DataRequest(string ProviderName, object Data)
         {
-            Object[] Dat;
+            Object[] Dat = null;
 
+            try
+            {
             // Anything other than DBNull must already be an object[]. Other types throw
             // InvalidCastException, which is reported through the general catch.
             if (!(Data is DBNull))
@@ -185,8 +187,6 @@ namespace KNmCarntBD
                 Dat = new Object[1];
                 Dat[0] = "";
             }
-            try
-            {
                 return (object)com.AS_DataRequest(ProviderName, Dat);
             }
             catch (FaultException ex)
