@@ -67,7 +67,7 @@ namespace AppServer
         {
             List<string> registros;
             lock (Providers)
-                registros = Provider("AS_GetRecords", ProviderName, CommandText).Where(r => r.Contains(CommandText ?? "")).ToList();
+                registros = Provider("AS_GetRecords", ProviderName, CommandText).Where(r => r.Contains(CommandText)).ToList();
             if (Count >= 0)
                 registros = registros.Take(Count).ToList();
             RecsOut = registros.Count;
