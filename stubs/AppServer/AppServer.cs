@@ -77,8 +77,8 @@ namespace AppServer
         public object AS_DataRequest(string ProviderName, object[] Data)
         {
             lock (Providers)
-                Provider("AS_DataRequest", ProviderName, Data == null ? 0 : Data.Length);
-            return String.Join(",", Data ?? new object[0]);
+                Provider("AS_DataRequest", ProviderName, Data.Length);
+            return String.Join(",", Data);
         }
 
         public object AS_GetProviderNames()
