@@ -60,7 +60,7 @@ namespace KNmCarntBD
                 throw new COMException(g_Txterror);
         }
         /// <summary>
-        /// Replaces the channel without closing the previous one. The new channel has no login
+        /// Aborts the previous channel and replaces it. The new channel has no login
         /// session until ProgramLogin is called.
         /// </summary>
         public void Set_Appserver(String valueA, String valueB)
@@ -68,6 +68,8 @@ namespace KNmCarntBD
             g_valueA = valueA;
             g_valueB = valueB;
 
+            if (com != null)
+                ((IClientChannel)com).Abort();
             com = new ServiceWrapper<KNmCarntBD.ServiceReference.IAppServerService>(valueA, valueB).Channel;
         }
         #region Wrappers ADO
@@ -103,13 +105,12 @@ namespace KNmCarntBD
 
                 return (vResult == null) ? DBNull.Value : vResult;
             }
-            catch (TimeoutException)
+            catch (TimeoutException ex)
             {
+                // The server may already have applied the delta: log in again, but do not resend it.
                 InicializaServer();
 
-                vResult = (object)com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-
-                return (vResult == null) ? DBNull.Value : vResult;
+                throw new COMException(ex.GetType().FullName + Message);
             }
             catch (Exception ex)
             {
@@ -376,6 +377,8 @@ namespace KNmCarntBD
         public int Generic(Object pDataIN, out Object pDataOUT)
         {
             object[] Params;
+            try
+            {
             // DBNull is sent as {""}. Any other value must be an object[].
             if (pDataIN is System.DBNull)
             {
@@ -387,8 +390,6 @@ namespace KNmCarntBD
                 Params = (Object[])pDataIN;
             }
 
-            try
-            {
                 object[] pDataOutWCF;
                 Int32 vResult = com.Generic(Params, out pDataOutWCF);
                 pDataOUT = pDataOutWCF;
@@ -539,8 +540,8 @@ namespace KNmCarntBD
         }//AsignaEmpresa
 
         /// <summary>
-        /// Retries once after re-login on communication errors and timeouts. The same SQL payload
-        /// is sent again.
+        /// Retries once after re-login on communication errors, sending the same SQL payload again.
+        /// On a timeout the server may already have run it: it logs in again but does not resend it.
         /// </summary>
         public int EjecutarSQL(object pDataIN, out object pDataOUT, out string pStError)
         {
@@ -566,15 +567,11 @@ namespace KNmCarntBD
                 pDataOUT = pDataOUTWCF;
                 return vResult;
             }
-            catch (TimeoutException)
+            catch (TimeoutException ex)
             {
                 InicializaServer();
 
-                Object[] Params = (Object[])pDataIN;
-                Object[] pDataOUTWCF;
-                Int32 vResult = com.EjecutarSQL(Params, out pDataOUTWCF, out pStError);
-                pDataOUT = pDataOUTWCF;
-                return vResult;
+                throw new COMException(ex.GetType().FullName + "  " + Message);
             }
             catch (Exception ex)
             {

@@ -146,12 +146,17 @@ namespace KNmCarntBD.Tests
         }
 
         [Fact]
-        public void TrasReiniciarElServidor_EjecutarSQL_Progreso_Y_AS_GetRecordsReconectan()
+        public void TrasReiniciarElServidor_Reconectan_SinReenviarAS_ApplyUpdatesNiEjecutarSQL()
         {
             KNmCarnt carnt = Conectar();
+            string marca = Guid.NewGuid().ToString();
             carnt.Procesar(new object[] { "RMT" }, out datos, out error);
             object id = ((object[])datos)[0], parametros = DBNull.Value;
             Reiniciar();
+            Assert.Throws<COMException>(() => carnt.AS_ApplyUpdates("Clientes", marca, 0, out cuenta, ref owner));
+            Assert.Equal("", carnt.AS_GetRecords("Clientes", -1, out cuenta, 0, marca, ref parametros, ref owner));
+            Reiniciar();
+            Assert.Throws<COMException>(() => carnt.EjecutarSQL(new object[] { "SELECT 1" }, out datos, out error));
             Assert.Equal(0, carnt.EjecutarSQL(new object[] { "SELECT 1" }, out datos, out error));
             Reiniciar();
             Assert.Equal(0, carnt.Progreso(new object[] { id }, out datos, out error));
