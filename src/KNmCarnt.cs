@@ -82,7 +82,7 @@ namespace KNmCarntBD
                 // FaultException derives from CommunicationException, so its catch must stay
                 // first. Otherwise server-side faults would trigger a reconnect and a replay of
                 // the request.
-                vResult = (object)com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                vResult = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 // A null result becomes DBNull.Value so COM callers receive Null instead of Empty.
                 return (vResult == null) ? DBNull.Value : vResult;
             }
@@ -101,7 +101,7 @@ namespace KNmCarntBD
                 // Only one retry is made. An exception thrown inside a catch block is not handled
                 // by its sibling catch clauses, so a second failure leaves this method as the raw
                 // exception type.
-                vResult = (object)com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                vResult = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
 
                 return (vResult == null) ? DBNull.Value : vResult;
             }
@@ -137,7 +137,7 @@ namespace KNmCarntBD
 
             try
             {
-                vResult = (object)com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref Param, ref OwnerData);
+                vResult = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref Param, ref OwnerData);
                 //CUANDO SE DEVUELVE EL RECORDSET EL PARAMETRO DE SQL DEBERIA LIMPIARSE. SINO UN PROC QUE INTENTA LEER OTRA COSA EN EL FUTURO NOS DEVOLVERA UN DATASET ANTERIOR EL CUAL INTENTARA LEER
                 Params = ""; // Params mucho ojo se supone q debe pasarse por referencia
                 return vResult;
@@ -154,7 +154,7 @@ namespace KNmCarntBD
                 //  Una vez realizado, reintenta el acceso al WCF
                 InicializaServer();
 
-                vResult = (object)com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref Param, ref OwnerData);
+                vResult = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref Param, ref OwnerData);
                 Params = ""; // Params mucho ojo se supone q debe pasarse por referencia
                 return vResult;
             }
@@ -162,7 +162,7 @@ namespace KNmCarntBD
             {
                 InicializaServer();
 
-                vResult = (object)com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref Param, ref OwnerData);
+                vResult = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref Param, ref OwnerData);
                 Params = ""; // Params mucho ojo se supone q debe pasarse por referencia
                 return vResult;
             }
@@ -188,7 +188,7 @@ namespace KNmCarntBD
                 Dat = new Object[1];
                 Dat[0] = "";
             }
-                return (object)com.AS_DataRequest(ProviderName, Dat);
+                return com.AS_DataRequest(ProviderName, Dat);
             }
             catch (FaultException ex)
             {
@@ -202,7 +202,7 @@ namespace KNmCarntBD
                 //  Una vez realizado, reintenta el acceso al WCF
                 InicializaServer();
 
-                return (object)com.AS_DataRequest(ProviderName, Dat);
+                return com.AS_DataRequest(ProviderName, Dat);
             }
             catch (TimeoutException ex)
             {
@@ -219,7 +219,7 @@ namespace KNmCarntBD
         {
             try
             {
-                return (object)com.AS_GetProviderNames();
+                return com.AS_GetProviderNames();
             }
             catch (FaultException ex)
             {
@@ -233,7 +233,7 @@ namespace KNmCarntBD
                 //  Una vez realizado, reintenta el acceso al WCF
                 InicializaServer();
 
-                return (object)com.AS_GetProviderNames();
+                return com.AS_GetProviderNames();
             }
             catch (TimeoutException ex)
             {
@@ -249,7 +249,7 @@ namespace KNmCarntBD
         {
             try
             {
-                return (object)com.AS_GetParams(ProviderName, ref OwnerData);
+                return com.AS_GetParams(ProviderName, ref OwnerData);
             }
             catch (FaultException ex)
             {
@@ -263,7 +263,7 @@ namespace KNmCarntBD
                 //  Una vez realizado, reintenta el acceso al WCF
                 InicializaServer();
 
-                return (object)com.AS_GetParams(ProviderName, ref OwnerData);
+                return com.AS_GetParams(ProviderName, ref OwnerData);
             }
             catch (TimeoutException ex)
             {
@@ -280,7 +280,7 @@ namespace KNmCarntBD
         {
             try
             {
-                return (object)com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
+                return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
             }
             catch (FaultException ex)
             {
@@ -294,7 +294,7 @@ namespace KNmCarntBD
                 //  Una vez realizado, reintenta el acceso al WCF
                 InicializaServer();
 
-                return (object)com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
+                return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
             }
             catch (TimeoutException ex)
             {
@@ -350,7 +350,7 @@ namespace KNmCarntBD
                 object[] pDataIN = (Object[])p_data_in;
                 Object[] pDataOUT;
                 Int32 vResult = com.ProgramLogin(pDataIN, out pDataOUT, out p_txtError);
-                p_data_out = (Object)pDataOUT;
+                p_data_out = pDataOUT;
                 return vResult;
             }
             catch (FaultException ex)
