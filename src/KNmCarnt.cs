@@ -40,8 +40,8 @@ namespace KNmCarntBD
         /// The last arguments to Set_Appserver, kept so InicializaServer can rebuild the channel
         /// the same way.
         /// </summary>
-        private String g_valueA = null;
-        private String g_valueB = null;
+        private String g_servidor = null;
+        private String g_servicio = null;
 
         public KNmCarnt()
         {
@@ -55,7 +55,7 @@ namespace KNmCarntBD
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_servidor, g_servicio);
             if (this.ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
                 throw new COMException(g_Txterror);
         }
@@ -65,8 +65,8 @@ namespace KNmCarntBD
         /// </summary>
         public void Set_Appserver(String valueA, String valueB)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_servidor = valueA;
+            g_servicio = valueB;
 
             if (com != null)
                 ((IClientChannel)com).Abort();
