@@ -493,8 +493,7 @@ namespace KNmCarntBD
             try
             {
                 Object[] Params = (Object[])pDataIN;
-                Int32 vResult = com.GenerarRMT(Params);
-                return vResult;
+                return com.GenerarRMT(Params);
             }
             catch (FaultException ex)
             {
