@@ -179,15 +179,15 @@ namespace KNmCarntBD
 
             try
             {
-            // Anything other than DBNull must already be an object[]. Other types throw
-            // InvalidCastException, which is reported through the general catch.
-            if (!(Data is DBNull))
-                Dat = (Object[])Data;
-            else
-            {
-                Dat = new Object[1];
-                Dat[0] = "";
-            }
+                // Anything other than DBNull must already be an object[]. Other types throw
+                // InvalidCastException, which is reported through the general catch.
+                if (!(Data is DBNull))
+                    Dat = (Object[])Data;
+                else
+                {
+                    Dat = new Object[1];
+                    Dat[0] = "";
+                }
                 return com.AS_DataRequest(ProviderName, Dat);
             }
             catch (FaultException ex)
@@ -379,16 +379,16 @@ namespace KNmCarntBD
             object[] Params;
             try
             {
-            // DBNull is sent as {""}. Any other value must be an object[].
-            if (pDataIN is System.DBNull)
-            {
-                Params = new Object[1];
-                Params[0] = "";
-            }
-            else
-            {
-                Params = (Object[])pDataIN;
-            }
+                // DBNull is sent as {""}. Any other value must be an object[].
+                if (pDataIN is System.DBNull)
+                {
+                    Params = new Object[1];
+                    Params[0] = "";
+                }
+                else
+                {
+                    Params = (Object[])pDataIN;
+                }
 
                 object[] pDataOutWCF;
                 Int32 vResult = com.Generic(Params, out pDataOutWCF);
